@@ -126,4 +126,25 @@ public class GameTests
         Run(SolveLock0 + "\nwait 200");
         Shows(Run(""), "Lock1Text: # 2", "Lock0");
     }
+
+    [Fact]
+    public void PlayingTheFirstBoxBringsTheSecond()
+    {
+        Run(SolveLock0 + "\nwait 150\nclick Lock1\nclick Lock1Dial0Up\nclick Lock1Dial3Down\npress Try To Unlock\nwait 150"
+            + "\nclick Lock2\nclick Lock2Dial1Down\npress Try To Unlock\nwait 120");
+        Assert.True(Main.singleton.switchingBoxes);
+        Shows(Then("wait 60"), "Sample|Lock0Text: # 4|Lock0Dial1: 0|Lock1Text: # 5|Lock1Dial0: A", "Lock2");
+        Assert.False(Main.singleton.switchingBoxes);
+    }
+
+    [Fact]
+    public void SolvedBoxOpensAtOnceAndTheLastLockLeavesTheBoxOpen()
+    {
+        Run("");
+        Save(true, true, true, true, false);
+        Shows(Run("wait 60"), "Lock1Text: # 5", "Lock0", "Lock2");
+        Then("click Lock1\nclick Lock1Dial0Up\npress Try To Unlock\nwait 300");
+        Assert.Null(GameObject.Find("Lock1"));
+        Assert.Equal(1, GameObject.Find("Lid").transform.position.y, 3);
+    }
 }
