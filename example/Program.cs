@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 
 GameStart.Load(args[0]);
 Console.WriteLine(GameStart.Shown() + "\n");
-for (string line; (line = Console.ReadLine()) != null;)
+for (string line; !Application.quit && (line = Console.ReadLine()) != null;)
 {
     GameStart.Command(line);
     Console.WriteLine(GameStart.Shown() + "\n");
@@ -86,6 +86,10 @@ public static class GameStart
         {
             Player.Frame(pressed: arg);
         }
+        else if (words[0] == "key" && Enum.TryParse(arg, out KeyCode key))
+        {
+            Player.Frame(key: key);
+        }
         else
         {
             int.TryParse(words[0] == "wait" ? arg : "", out int frames);
@@ -95,7 +99,7 @@ public static class GameStart
             }
             if (frames == 0)
             {
-                Console.WriteLine("commands: click NAME, press LABEL, wait N");
+                Console.WriteLine("commands: click NAME, press LABEL, key Escape, wait N");
             }
             return;
         }

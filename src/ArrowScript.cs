@@ -11,7 +11,7 @@ public class ArrowScript : MonoBehaviour
 
     private void OnMouseOver()
     {
-        if (Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButtonDown(0) && !Main.singleton.wantsToQuit)
         {
             int count = script.options.Length;
             script.pos = (script.pos + (up ? 1 : count - 1)) % count;

@@ -61,6 +61,29 @@ public class Main : MonoBehaviour
         }
     }
 
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            wantsToQuit = true;
+        }
+    }
+
+    void OnGUI()
+    {
+        if (wantsToQuit)
+        {
+            if (GUI.Button(new Rect(ScaleXValue(280), ScaleYValue(300), ScaleXValue(180), ScaleYValue(50)), "Quit"))
+            {
+                Application.Quit();
+            }
+            if (GUI.Button(new Rect(ScaleXValue(500), ScaleYValue(300), ScaleXValue(180), ScaleYValue(50)), "Cancel"))
+            {
+                wantsToQuit = false;
+            }
+        }
+    }
+
     private static string SavePath()
     {
         return Path.Combine(Application.persistentDataPath, "pastGames.xml");

@@ -133,10 +133,14 @@ public struct Quaternion { public static Quaternion identity => new Quaternion()
 
 public class Camera : Behaviour { public static Camera main => FindObjectOfType<Camera>(); }
 
+public enum KeyCode { None, Escape }
+
 public static class Input
 {
     internal static bool mouseDown;
+    internal static KeyCode keyDown;
     public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
+    public static bool GetKeyDown(KeyCode key) => key == keyDown;
 }
 
 public struct Rect { public Rect(float x, float y, float width, float height) { } }
@@ -201,6 +205,8 @@ public static class Application
 {
     public static string persistentDataPath = System.IO.Path.Combine(
         Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LockBoxes");
+    public static bool quit;
+    public static void Quit() => quit = true;
 }
 
 // The engine's part: one call of Frame is one frame. Reset starts an empty world.
@@ -210,9 +216,10 @@ public static class Player
     {
         Object.all.ToList().ForEach(Object.Destroy);
         AudioSource.played.Clear();
+        Application.quit = false;
     }
 
-    public static void Frame(GameObject clicked = null, string pressed = null)
+    public static void Frame(GameObject clicked = null, string pressed = null, KeyCode key = KeyCode.None)
     {
         MonoBehaviour script;
         while ((script = Scripts().FirstOrDefault(s => !s.awoken)) != null)
@@ -226,6 +233,7 @@ public static class Player
             Call(script, "Start");
         }
         Input.mouseDown = clicked != null;
+        Input.keyDown = key;
         GUI.pressed = pressed;
         if (clicked != null)
         {
@@ -235,6 +243,7 @@ public static class Player
         GUI.drawn.Clear();
         Scripts().ForEach(s => Call(s, "OnGUI"));
         Input.mouseDown = false;
+        Input.keyDown = KeyCode.None;
     }
 
     // The enabled scripts of active objects, or of the one object given, in the order they were made.

@@ -147,4 +147,22 @@ public class GameTests
         Assert.Null(GameObject.Find("Lock1"));
         Assert.Equal(1, GameObject.Find("Lid").transform.position.y, 3);
     }
+
+    [Fact]
+    public void EscapeHidesTheZoomedLockAndStopsClicksUntilCancel()
+    {
+        Run("click Lock0");
+        Vector3 moving = Camera.main.transform.position;
+        Shows(Then("key Escape\nclick Lock0Dial0Up\nclick Lock0\nwait 30"), "[Quit]|[Cancel]|Lock0Dial0: A", "Go Back", "Lock #1");
+        Assert.Equal(0, CameraFrom(moving));
+        Shows(Then("press Cancel"), "[Go Back]|[Try To Unlock]|Lock #1", "Quit");
+    }
+
+    [Fact]
+    public void QuitEndsTheProgram()
+    {
+        Console.SetIn(new StringReader("key Escape\npress Quit\npress Cancel"));
+        typeof(GameStart).Assembly.EntryPoint.Invoke(null, new object[] { new[] { "Sample.xml" } });
+        Assert.Equal("press Cancel", Console.ReadLine());
+    }
 }
