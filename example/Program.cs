@@ -78,9 +78,10 @@ public static class GameStart
     {
         string[] words = (line.Trim() + " ").Split(' ', 2);
         string arg = words[1].Trim();
-        if (words[0] == "click" && GameObject.Find(arg) != null)
+        GameObject clicked = words[0] == "click" ? GameObject.Find(arg) : null;
+        if (clicked != null)
         {
-            Player.Frame(clicked: GameObject.Find(arg));
+            Player.Frame(clicked: clicked);
         }
         else if (words[0] == "press")
         {
@@ -90,17 +91,17 @@ public static class GameStart
         {
             Player.Frame(key: key);
         }
-        else
+        else if (words[0] == "wait" && int.TryParse(arg, out int frames) && frames > 0)
         {
-            int.TryParse(words[0] == "wait" ? arg : "", out int frames);
             for (int i = 0; i < frames; i++)
             {
                 Player.Frame();
             }
-            if (frames == 0)
-            {
-                Console.WriteLine("commands: click NAME, press LABEL, key Escape, wait N");
-            }
+            return;
+        }
+        else
+        {
+            Console.WriteLine("commands: click NAME, press LABEL, key Escape, wait N");
             return;
         }
         Player.Frame();

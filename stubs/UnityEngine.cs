@@ -235,10 +235,7 @@ public static class Player
         Input.mouseDown = clicked != null;
         Input.keyDown = key;
         GUI.pressed = pressed;
-        if (clicked != null)
-        {
-            Scripts(clicked).ForEach(s => Call(s, "OnMouseOver"));
-        }
+        Scripts().Where(s => s.gameObject == clicked).ToList().ForEach(s => Call(s, "OnMouseOver"));
         Scripts().ForEach(s => Call(s, "Update"));
         GUI.drawn.Clear();
         Scripts().ForEach(s => Call(s, "OnGUI"));
@@ -246,10 +243,8 @@ public static class Player
         Input.keyDown = KeyCode.None;
     }
 
-    // The enabled scripts of active objects, or of the one object given, in the order they were made.
-    static List<MonoBehaviour> Scripts(GameObject only = null) =>
-        Object.all.Where(g => g.activeInHierarchy && (only == null || g == only))
-            .SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(s => s.enabled).ToList();
+    // The enabled scripts of active objects, in the order they were made.
+    static List<MonoBehaviour> Scripts() => Object.FindObjectsOfType<MonoBehaviour>().Where(s => s.enabled).ToList();
 
     static void Call(MonoBehaviour script, string method)
     {
