@@ -16,25 +16,24 @@ public class SceneScript : MonoBehaviour
     public void setupLocks()
     {
         Main main = UnityEngine.Object.FindObjectOfType<Main>();
-        Unlock[] array = UnityEngine.Object.FindObjectsOfType<Unlock>();
-        if (array.Length < 5)
+        Unlock[] slots = UnityEngine.Object.FindObjectsOfType<Unlock>();
+        if (slots.Length < 5)
         {
             return;
         }
-        bool flag = false;
+        bool boxEnded = false;
         int firstLock = main.firstLock;
-        GameInfo currentGameInfo = main.currentGameInfo;
         for (int i = 0; i < 5; i++)
         {
             // Example: firstLock 3 and lock 5 dependent. Slots 0 and 1 get locks 3 and 4,
             // firstLock becomes 5, and slots 2 to 4 are removed.
-            if (firstLock + i >= main.locks.Length || flag)
+            if (firstLock + i >= main.locks.Length || boxEnded)
             {
-                UnityEngine.Object.Destroy(array[i].gameObject);
+                UnityEngine.Object.Destroy(slots[i].gameObject);
             }
             else
             {
-                Unlock unlock = array[i];
+                Unlock unlock = slots[i];
                 LockInfo lockInfo = main.locks[i + firstLock];
                 if (lockInfo.dependent)
                 {
@@ -45,9 +44,9 @@ public class SceneScript : MonoBehaviour
                     }
                     else
                     {
-                        UnityEngine.Object.Destroy(array[i].gameObject);
+                        UnityEngine.Object.Destroy(slots[i].gameObject);
                         main.firstLock = i + firstLock;
-                        flag = true;
+                        boxEnded = true;
                     }
                 }
                 else
@@ -56,9 +55,9 @@ public class SceneScript : MonoBehaviour
                     main.firstLock = i + firstLock + 1;
                 }
                 // Slots whose lock is already solved in the saved game are removed.
-                if (currentGameInfo.unlocked[firstLock + i])
+                if (main.currentGameInfo.unlocked[firstLock + i])
                 {
-                    UnityEngine.Object.Destroy(array[i].gameObject);
+                    UnityEngine.Object.Destroy(slots[i].gameObject);
                 }
             }
         }
