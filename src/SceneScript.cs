@@ -15,8 +15,8 @@ public class SceneScript : MonoBehaviour
     /// </summary>
     public void setupLocks()
     {
-        Main main = UnityEngine.Object.FindObjectOfType<Main>();
-        Unlock[] slots = UnityEngine.Object.FindObjectsOfType<Unlock>();
+        Main main = FindObjectOfType<Main>();
+        Unlock[] slots = FindObjectsOfType<Unlock>();
         if (slots.Length < 5)
         {
             return;
@@ -29,7 +29,7 @@ public class SceneScript : MonoBehaviour
             // firstLock becomes 5, and slots 2 to 4 are removed.
             if (firstLock + i >= main.locks.Length || boxEnded)
             {
-                UnityEngine.Object.Destroy(slots[i].gameObject);
+                Destroy(slots[i].gameObject);
             }
             else
             {
@@ -44,7 +44,7 @@ public class SceneScript : MonoBehaviour
                     }
                     else
                     {
-                        UnityEngine.Object.Destroy(slots[i].gameObject);
+                        Destroy(slots[i].gameObject);
                         main.firstLock = i + firstLock;
                         boxEnded = true;
                     }
@@ -57,7 +57,7 @@ public class SceneScript : MonoBehaviour
                 // Slots whose lock is already solved in the saved game are removed.
                 if (main.currentGameInfo.unlocked[firstLock + i])
                 {
-                    UnityEngine.Object.Destroy(slots[i].gameObject);
+                    Destroy(slots[i].gameObject);
                 }
             }
         }

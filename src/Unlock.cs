@@ -43,7 +43,7 @@ public class Unlock : MonoBehaviour
     {
         oldCameraLocation = Camera.main.transform.position;
 
-        allLocks = UnityEngine.Object.FindObjectsOfType<Unlock>();
+        allLocks = FindObjectsOfType<Unlock>();
 
         locksLeft = allLocks.Length;
 
@@ -87,7 +87,7 @@ public class Unlock : MonoBehaviour
         {
             if (c >= i.keyTypes.Length)
             {
-                UnityEngine.Object.Destroy(codes[c].gameObject);
+                Destroy(codes[c].gameObject);
             }
             else
             {
