@@ -75,9 +75,9 @@ public class Unlock : MonoBehaviour
         return ret;
     }
 
-    public void SetLockInfo(LockInfo i)
+    public void SetLockInfo(LockInfo lockInfo)
     {
-        info = i;
+        info = lockInfo;
         lockText.SetText("#\n" + info.number);
 
         // Only the first keyTypes.Length dials stay, and each starts showing its first option.
@@ -85,7 +85,7 @@ public class Unlock : MonoBehaviour
         // example, index 30 is "4".
         for (int c = 0; c < 5; c++)
         {
-            if (c >= i.keyTypes.Length)
+            if (c >= lockInfo.keyTypes.Length)
             {
                 Destroy(codes[c].gameObject);
             }
